@@ -8,9 +8,7 @@ using VVVV.Nodes;
 using VVVV.PluginInterfaces.V1;
 using VVVV.PluginInterfaces.V2;
 using VVVV.PluginInterfaces.V2.EX9;
-using VVVV.Utils.VColor;
 using VVVV.Utils.VMath;
-using VVVV.Core.Logging;
 
 using SlimDX;
 using SlimDX.Direct3D9;
