@@ -43,6 +43,15 @@ namespace Tests
         }
 
         [Fact]
+        public void MoreThan65535PositionsGiveA32BitIndexBufferForFewTriangles()
+        {
+            host.Frame(Frame(string.Join(", ", Enumerable.Range(0, 65537).Select(i => i + " 0 0")), "0 1 65536"));
+            var indices = host.Node.GetMesh(device).LockIndexBuffer(LockFlags.None);
+            Assert.Equal(new uint[] { 0, 1, 65536 }, Enumerable.Range(0, 3).Select(i => indices.Read<uint>()));
+            Assert.Equal(indices.Length, indices.Position);
+        }
+
+        [Fact]
         public void AMovedPositionIsRewrittenInPlaceInTheMeshTheRendererHas()
         {
             host.Frame(Frame("0 0 0, 2 0 0, 2 4 0", "0 1 2"));

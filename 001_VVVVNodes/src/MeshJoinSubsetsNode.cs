@@ -50,9 +50,9 @@ namespace VVVV.Nodes
 				vertCount+=spreadInd.SliceCount;
 			
 			MeshFlags flags = 0;
-			// 16-bit indices address at most 65535; above that the index buffer switches to
-			// 32-bit, and each index must be written at the matching width.
-			if (vertCount > 65535)
+			// Above 65535 triangles or 65535 vertices the index buffer switches to 32-bit, so no
+			// index is cut to 16 bits, and each index must be written at the matching width.
+			if (vertCount > 65535 || FPos.SliceCount > 65535)
 				flags = MeshFlags.Use32Bit;
 			
 			Mesh mesh;
