@@ -50,45 +50,45 @@ namespace  _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
     	outMs.Add(tm);
     	// The stretching middle column is 1-Right-Left wide. For example, Left=0.2 and Right=0.3
     	// give 0.5. If the two borders add up to more than 1, this width goes negative.
-    	t=new RectangleF((Right+0),bf.Y,(1-Right-Left),Top);
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 0) * 0.5f,     0) *
+    	t=new RectangleF((Left+0),bf.Y,(1-Right-Left),Top);
+    	tm=Matrix.Translation((Left + 1 - Right) * 0.5f,     (Top + 0) * 0.5f,     0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
     	outMs.Add(tm);
     	t=new RectangleF((1-Right),bf.Y,Right,Top);
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 0) * 0.5f,     0) *
+    	tm=Matrix.Translation((1 - Right + 1) * 0.5f,     (Top + 0) * 0.5f,     0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
     	
     	// The middle row is 1-Bottom-Top high, so it follows the same rule as the middle column.
     	t=new RectangleF(bf.X,(Top+0),Left,(1-Bottom-Top));
-    	tm=Matrix.Translation((Left + 0) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	tm=Matrix.Translation((Left + 0) * 0.5f,         (Top + 1 - Bottom) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
     	outMs.Add(tm);
-    	t=new RectangleF((Right+0),(Top),1-Right-Left,1-Bottom-Top);
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	t=new RectangleF((Left+0),(Top),1-Right-Left,1-Bottom-Top);
+    	tm=Matrix.Translation((Left + 1 - Right) * 0.5f, (Top + 1 - Bottom) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
     	t=new RectangleF((1-Right),(Top),Right,(1-Bottom-Top));
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	tm=Matrix.Translation((1 - Right + 1) * 0.5f,   (Top + 1 - Bottom) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
     	t=new RectangleF(bf.X,(1-Bottom),Left,Bottom);
-    	tm=Matrix.Translation((Left + 0) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	tm=Matrix.Translation((Left + 0) * 0.5f,         (1 - Bottom + 1) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
     	outMs.Add(tm);
-    	t=new RectangleF((Right+0),(1-Bottom),1-Right-Left,Bottom);
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	t=new RectangleF((Left+0),(1-Bottom),1-Right-Left,Bottom);
+    	tm=Matrix.Translation((Left + 1 - Right) * 0.5f, (1 - Bottom + 1) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
     	t=new RectangleF((1-Right),(1-Bottom),Right,Bottom);
-    	tm=Matrix.Translation((Left + 1) * 0.5f,         (Top + 1) * 0.5f,     0) *
+    	tm=Matrix.Translation((1 - Right + 1) * 0.5f,   (1 - Bottom + 1) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
@@ -158,7 +158,7 @@ namespace  _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
     	                   Top,
     	                   Right - Left,
     	                   Bottom - Top);
-    	var M=Matrix.Translation((Right + Left),((Top + Bottom)), 0)*Matrix.Scaling(R.Width, R.Height, 1);
+    	var M=Matrix.Translation((Right + Left) * 0.5f, (Top + Bottom) * 0.5f, 0)*Matrix.Scaling(R.Width, R.Height, 1);
         return M;
     }
   }
