@@ -45,21 +45,21 @@ namespace VVVV.Nodes
         protected override Mesh CreateMesh(Device device)
         {
         	FMeshOut.SliceCount = FInd.SliceCount;
-			int vertCount = 0;
+			int faceCount = 0;
 			foreach (var spreadInd in FInd)
-				vertCount+=spreadInd.SliceCount;
+				faceCount+=spreadInd.SliceCount;
 			
 			MeshFlags flags = 0;
 			// Above 65535 triangles or 65535 vertices the index buffer switches to 32-bit, so no
 			// index is cut to 16 bits, and each index must be written at the matching width.
-			if (vertCount > 65535 || FPos.SliceCount > 65535)
+			if (faceCount > ushort.MaxValue || FPos.SliceCount > ushort.MaxValue)
 				flags = MeshFlags.Use32Bit;
 			
 			Mesh mesh;
 			if (device is DeviceEx)
-				mesh = new Mesh(device, vertCount, FPos.SliceCount, flags | MeshFlags.Dynamic, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture1);
+				mesh = new Mesh(device, faceCount, FPos.SliceCount, flags | MeshFlags.Dynamic, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture1);
 			else
-				mesh = new Mesh(device, vertCount, FPos.SliceCount, flags | MeshFlags.Managed, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture1);
+				mesh = new Mesh(device, faceCount, FPos.SliceCount, flags | MeshFlags.Managed, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture1);
 			
 			//write position data
 			var verts = mesh.LockVertexBuffer(LockFlags.None);
@@ -143,7 +143,7 @@ namespace VVVV.Nodes
 		protected override void UpdateMesh(Mesh mesh)
 		{
 			var verts = mesh.LockVertexBuffer(LockFlags.None);
-			var meshCount = Math.Max(
+			var vertexCount = Math.Max(
 				FPos.SliceCount,
 				Math.Max(
 				FNorm.SliceCount,
@@ -151,7 +151,7 @@ namespace VVVV.Nodes
 			
 			// Only an unchanged vertex count can be rewritten in place; otherwise reinit makes the
 			// next Evaluate rebuild the mesh.
-			if (mesh.VertexCount == meshCount)
+			if (mesh.VertexCount == vertexCount)
 			{
 				for (int i = 0; i < mesh.VertexCount; i++)
 				{
