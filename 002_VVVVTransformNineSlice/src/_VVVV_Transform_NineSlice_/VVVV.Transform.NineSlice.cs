@@ -156,7 +156,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             
             #line 56
             // For example, Right = 0.25 becomes an inner right edge at x = 0.75.
-            float _Subtract_OP4_FLOAT_143417fa = (float)(Unity__float___3221 - Right_In);
+            float rightEdge = (float)(Unity__float___3221 - Right_In);
             
             #line 57
             float Unity__float___32211 = (float)(1.0f);
@@ -165,47 +165,47 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             #line 58
             // Likewise Bottom = 0.25 becomes an inner bottom edge at y = 0.75. A margin above one
             // gives a negative coordinate, and the slices then overlap or invert.
-            float _Subtract_OP4_FLOAT_1 = (float)(Unity__float___32211 - Bottom_In);
+            float bottomEdge = (float)(Unity__float___32211 - Bottom_In);
             
             #line 59 "Pad (XYMVSG)"
-            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF> _Pad_XYMVSG_;
-            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> _Out_SPREAD;
+            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF> rectangles;
+            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> textureTransformations;
             // Returns the nine unit-space rectangles and, through the out parameter, their nine
             // texture matrices. Both are in the same row order, so index i of one belongs to index
             // i of the other.
-            _Pad_XYMVSG_ = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.NineSlices(Left_In, (System.Single)_Subtract_OP4_FLOAT_143417fa, Top_In, (System.Single)_Subtract_OP4_FLOAT_1, out _Out_SPREAD);
+            rectangles = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.NineSlices(Left_In, (System.Single)rightEdge, Top_In, (System.Single)bottomEdge, out textureTransformations);
             
             #line 64
             // Turns the rectangles into nine quad matrices. The border slices keep their
             // unit-space size while the centre is stretched by the scale factors.
-            var _Scale_spr_ = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.ScaleRectangles(_Pad_XYMVSG_, Scale_X_In, Scale_Y_In);
+            var scaledQuads = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.ScaleRectangles(rectangles, Scale_X_In, Scale_Y_In);
             
             #line 65
             // Seeded with last frame's spread and a capacity of 16 so the builder can reuse the
             // previous result; nine entries are added each frame.
-            var _AppendQuadTransformationsToPinOverwitePad_iterator_ = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(this.__splicer__9655, (int)(16));
+            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(this.__splicer__9655, (int)(16));
             
             try
             {
                 #line 69
                 // One pass per slice. Output order follows ScaleRectangles, so the quads stay
                 // paired index for index with the texture matrices.
-                foreach (var _Change_SPREADMATRIX_3Bindex_item_ in VL.Core.CompilerServices.CollectionExtensions.AsArray<Xenko.Core.Mathematics.Matrix>(_Scale_spr_))
+                foreach (var scaledQuad in VL.Core.CompilerServices.CollectionExtensions.AsArray<Xenko.Core.Mathematics.Matrix>(scaledQuads))
                 #line 69
                 {
-                    var _Change_SPREADMATRIX_3Bindex_iterator_ = _Change_SPREADMATRIX_3Bindex_item_;
+                    var quad = scaledQuad;
                     #line 70
-                    Xenko.Core.Mathematics.Matrix ___VVV___Change__1EW3Pm_Transform_Monadic__out__12 = default(Xenko.Core.Mathematics.Matrix);
+                    Xenko.Core.Mathematics.Matrix transformedQuad = default(Xenko.Core.Mathematics.Matrix);
                     #line 71 "Transform (3d Monadic) (VVVV.Nodes)"
                     // Applies the caller's transformation to each slice quad, so the whole framed
                     // image moves as one while the slices keep their relative layout.
                     VL.Lib.Mathematics.MatrixNodes.Transform(
                         ref Transformation_In, 
-                        ref _Change_SPREADMATRIX_3Bindex_iterator_, 
-                        out ___VVV___Change__1EW3Pm_Transform_Monadic__out__12);
+                        ref quad, 
+                        out transformedQuad);
                     
                     #line 66 "Append (Spreads)"
-                    _AppendQuadTransformationsToPinOverwitePad_iterator_.Add((Xenko.Core.Mathematics.Matrix)(___VVV___Change__1EW3Pm_Transform_Monadic__out__12));
+                    quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(transformedQuad));
                 }
             }
             finally
@@ -213,13 +213,13 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                 #line 66
                 // Commit sits in finally so the builder is always closed, even if a transform
                 // throws partway through the loop.
-                Quad_Transformation_Out = _AppendQuadTransformationsToPinOverwitePad_iterator_.Commit();
+                Quad_Transformation_Out = quadBuilder.Commit();
             }
             
             #line 72
             // Texture matrices come straight from NineSlices and depend only on the four margins,
             // not on scale or transformation.
-            Texture_Transformation_Out = _Out_SPREAD;
+            Texture_Transformation_Out = textureTransformations;
             
             #line 65 "Pad (XYMVSG)"
             {
@@ -254,43 +254,43 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             #line 43 "Overwrite (Transform)"
             // Runs the node once with fixed sample inputs: the default matrix, a scale of 1 on
             // both axes, and margins Left 0.25, Right 0.75, Top 0, Bottom 0.75.
-            Xenko.Core.Mathematics.Matrix ___VVV___Value__OvEl48_Default_3d_Transform__out__11 = (Xenko.Core.Mathematics.Matrix)(__Transformation1);
+            Xenko.Core.Mathematics.Matrix transformation = (Xenko.Core.Mathematics.Matrix)(DefaultTransformation);
             #line 46 "FromLTRB (Rectangle)"
             // With these values Update passes NineSlices the edges 0.25, 1 - 0.75 = 0.25, 0 and 1
             // - 0.75 = 0.25.
-            float _Unity__Float__256311 = (float)(1.0f);
+            float scaleX = (float)(1.0f);
             
             #line 47 "FromLTRB (Rectangle)"
-            float _Unity__Float____2563 = (float)(1.0f);
+            float scaleY = (float)(1.0f);
             
             #line 48 "FromLTRB (Rectangle)"
-            float _Unity__Float__256312 = (float)(0.25f);
+            float left = (float)(0.25f);
             
             #line 49 "FromLTRB (Rectangle)"
-            float _Unity__Float__2563 = (float)(0.75f);
+            float right = (float)(0.75f);
             
             #line 50 "FromLTRB (Rectangle)"
-            float _Unity__Float__256313 = (float)(0);
+            float top = (float)(0);
             
             #line 51 "FromLTRB (Rectangle)"
-            float _Unity__Float__256 = (float)(0.75f);
+            float bottom = (float)(0.75f);
             #line 43 "Overwrite (Transform)"
-            NineSlice_C _Run1_A;
+            NineSlice_C output;
             
-            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> _Run1_Quad_Transformation_Out;
-            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> _Run1_Texture_Transformation_Out;
+            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> quadTransformations;
+            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> textureTransformations;
             // The returned spreads are discarded; only the updated node instance is returned.
-            _Run1_A = Input_In.Update((Xenko.Core.Mathematics.Matrix)(___VVV___Value__OvEl48_Default_3d_Transform__out__11), _Unity__Float__256311, _Unity__Float____2563, _Unity__Float__256312, _Unity__Float__2563, _Unity__Float__256313, _Unity__Float__256, out _Run1_Quad_Transformation_Out, out _Run1_Texture_Transformation_Out);
+            output = Input_In.Update((Xenko.Core.Mathematics.Matrix)(transformation), scaleX, scaleY, left, right, top, bottom, out quadTransformations, out textureTransformations);
             
             #line 52
-            return _Run1_A;
+            return output;
         }
         
         #line 42 "Overwrite (Transform)"
         /// <summary>
         /// Evaluated once when the class is initialized and shared by every call to __RunNineSlice.
         /// </summary>
-        private static Xenko.Core.Mathematics.Matrix __Transformation1 = (Xenko.Core.Mathematics.Matrix)(_CoreLibBasics_._3D.Matrix._Operations_.CreateDefault());
+        private static Xenko.Core.Mathematics.Matrix DefaultTransformation = (Xenko.Core.Mathematics.Matrix)(_CoreLibBasics_._3D.Matrix._Operations_.CreateDefault());
     }
 }
 namespace _VVVV_Transform_NineSlice_.VVVV.Transform
@@ -390,13 +390,13 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
         public static VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x __RunVVVV_Transform_NineSliceApplication(VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x Input_In)
         {
             #line 1673 "VVVV.Transform.NineSlice.vl"
-            VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x _Run__A;
+            VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x output;
             
             // Update returns this, so the result is always the input instance.
-            _Run__A = Input_In.Update();
+            output = Input_In.Update();
             
             #line 1673
-            return _Run__A;
+            return output;
         }
     }
     
@@ -497,10 +497,10 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                     // One float array holds six inputs side by side, each in its own block of
                     // bufferSize: Scale X, Scale Y, Left, Right, Top, Bottom. Block k starts at k
                     // * bufferSize.
-                    var Scale_X_InBuffer = global::VVVV.Utils.Streams.MemoryPool<System.Single>.GetArray(bufferSize * 6);
+                    var Single_InBuffer = global::VVVV.Utils.Streams.MemoryPool<System.Single>.GetArray(bufferSize * 6);
                     // First half holds quad spreads, second half texture spreads, so a single
                     // pooled array serves both outputs.
-                    var Quad_Transformation_OutBuffer = global::VVVV.Utils.Streams.MemoryPool<VL.Lib.Collections.Spread<global::Xenko.Core.Mathematics.Matrix>>.GetArray(bufferSize * 2);
+                    var Transformation_OutBuffer = global::VVVV.Utils.Streams.MemoryPool<VL.Lib.Collections.Spread<global::Xenko.Core.Mathematics.Matrix>>.GetArray(bufferSize * 2);
                     try
                     {
                         var length = maxLength;
@@ -512,14 +512,14 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                             
                             Input_InReader.Read(Input_InBuffer, 0, bufferLength);
                             Transformation_InReader.Read(Transformation_InBuffer, 0, bufferLength);
-                            Scale_X_InReader.Read(Scale_X_InBuffer, 0, bufferLength);
+                            Scale_X_InReader.Read(Single_InBuffer, 0, bufferLength);
                             // Offsets must match the block layout that the Update call below reads
                             // from; changing one without the other mixes up pins.
-                            Scale_Y_InReader.Read(Scale_X_InBuffer, bufferSize, bufferLength);
-                            Left_InReader.Read(Scale_X_InBuffer, 2 * bufferSize, bufferLength);
-                            Right_InReader.Read(Scale_X_InBuffer, 3 * bufferSize, bufferLength);
-                            Top_InReader.Read(Scale_X_InBuffer, 4 * bufferSize, bufferLength);
-                            Bottom_InReader.Read(Scale_X_InBuffer, 5 * bufferSize, bufferLength);
+                            Scale_Y_InReader.Read(Single_InBuffer, bufferSize, bufferLength);
+                            Left_InReader.Read(Single_InBuffer, 2 * bufferSize, bufferLength);
+                            Right_InReader.Read(Single_InBuffer, 3 * bufferSize, bufferLength);
+                            Top_InReader.Read(Single_InBuffer, 4 * bufferSize, bufferLength);
+                            Bottom_InReader.Read(Single_InBuffer, 5 * bufferSize, bufferLength);
                             
                             for (int i = 0; i < bufferLength; i++)
                             {
@@ -528,22 +528,22 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                                 VL.Lib.Collections.Spread<global::Xenko.Core.Mathematics.Matrix> Texture_Transformation_OutData;
                                 
                                 // Each input is read from its own block at the same index i.
-                                Output_OutData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.NineSlice_C)Input_InBuffer[i]).Update(Transformation_InBuffer[i], Scale_X_InBuffer[i], Scale_X_InBuffer[i + bufferSize], Scale_X_InBuffer[i + 2 *bufferSize], Scale_X_InBuffer[i + 3 *bufferSize], Scale_X_InBuffer[i + 4 *bufferSize], Scale_X_InBuffer[i + 5 *bufferSize], out Quad_Transformation_OutData, out Texture_Transformation_OutData);
+                                Output_OutData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.NineSlice_C)Input_InBuffer[i]).Update(Transformation_InBuffer[i], Single_InBuffer[i], Single_InBuffer[i + bufferSize], Single_InBuffer[i + 2 *bufferSize], Single_InBuffer[i + 3 *bufferSize], Single_InBuffer[i + 4 *bufferSize], Single_InBuffer[i + 5 *bufferSize], out Quad_Transformation_OutData, out Texture_Transformation_OutData);
                                 // Written to the upper half so the inputs in the lower half stay
                                 // untouched during the loop.
                                 Input_InBuffer[i + bufferSize] = Output_OutData;
                                 
-                                Quad_Transformation_OutBuffer[i] = Quad_Transformation_OutData;
-                                Quad_Transformation_OutBuffer[i + bufferSize] = Texture_Transformation_OutData;
+                                Transformation_OutBuffer[i] = Quad_Transformation_OutData;
+                                Transformation_OutBuffer[i + bufferSize] = Texture_Transformation_OutData;
                             }
                             
                             // Writes start at bufferSize because the results live in the upper
                             // half.
                             Output_OutWriter.Write(Input_InBuffer, bufferSize, bufferLength);
-                            Quad_Transformation_OutWriter.Write(Quad_Transformation_OutBuffer, 0, bufferLength);
+                            Quad_Transformation_OutWriter.Write(Transformation_OutBuffer, 0, bufferLength);
                             // Texture spreads are taken from the upper half of the shared output
                             // buffer.
-                            Texture_Transformation_OutWriter.Write(Quad_Transformation_OutBuffer, bufferSize, bufferLength);
+                            Texture_Transformation_OutWriter.Write(Transformation_OutBuffer, bufferSize, bufferLength);
                             length -= bufferLength;
                         }
                     }
@@ -553,8 +553,8 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                         // frame does not leak pooled memory.
                         global::VVVV.Utils.Streams.MemoryPool<System.Object>.PutArray(Input_InBuffer);
                         global::VVVV.Utils.Streams.MemoryPool<global::Xenko.Core.Mathematics.Matrix>.PutArray(Transformation_InBuffer);
-                        global::VVVV.Utils.Streams.MemoryPool<System.Single>.PutArray(Scale_X_InBuffer);
-                        global::VVVV.Utils.Streams.MemoryPool<VL.Lib.Collections.Spread<global::Xenko.Core.Mathematics.Matrix>>.PutArray(Quad_Transformation_OutBuffer);
+                        global::VVVV.Utils.Streams.MemoryPool<System.Single>.PutArray(Single_InBuffer);
+                        global::VVVV.Utils.Streams.MemoryPool<VL.Lib.Collections.Spread<global::Xenko.Core.Mathematics.Matrix>>.PutArray(Transformation_OutBuffer);
                     }
                 }
             }
@@ -599,32 +599,32 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
         /// </summary>
         public void Evaluate(int maxLength, global::VVVV.Utils.Streams.IInStream[] inputStreams, global::VVVV.Utils.Streams.IOutStream[] outputStreams)
         {
-            var __Update___A = (global::VVVV.Utils.Streams.IInStream<object>)inputStreams[0];
+            var Input_In = (global::VVVV.Utils.Streams.IInStream<object>)inputStreams[0];
             
-            var __Run___A = (global::VVVV.Utils.Streams.IOutStream<object>)outputStreams[0];
+            var Output_Out = (global::VVVV.Utils.Streams.IOutStream<object>)outputStreams[0];
             
             // The output length always equals maxLength.
-            __Run___A.Length = maxLength;
-            var __Update___AReader = __Update___A.GetReader();
-            var __Run___AWriter = __Run___A.GetWriter();
+            Output_Out.Length = maxLength;
+            var Input_InReader = Input_In.GetReader();
+            var Output_OutWriter = Output_Out.GetWriter();
             
             try
             {
                 if (maxLength == 1)
                 {
-                    var __Update___ADatum = __Update___AReader.Read();
+                    var Input_InData = Input_InReader.Read();
                     
-                    _VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x __Run___AData;
+                    _VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x Output_OutData;
                     
-                    __Run___AData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x)__Update___ADatum).Update();
-                    __Run___AWriter.Write(__Run___AData);
+                    Output_OutData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x)Input_InData).Update();
+                    Output_OutWriter.Write(Output_OutData);
                 }
                 else
                 {
                     var bufferSize = global::VVVV.Utils.Streams.StreamUtils.BufferSize;
                     // Double size: the lower half holds the inputs and the upper half the results
                     // of Update.
-                    var __Update___ABuffer = global::VVVV.Utils.Streams.MemoryPool<object>.GetArray(bufferSize * 2);
+                    var Input_InBuffer = global::VVVV.Utils.Streams.MemoryPool<object>.GetArray(bufferSize * 2);
                     try
                     {
                         var length = maxLength;
@@ -632,34 +632,34 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
                         {
                             var bufferLength = Math.Min(bufferSize, length);
                             
-                            __Update___AReader.Read(__Update___ABuffer, 0, bufferLength);
+                            Input_InReader.Read(Input_InBuffer, 0, bufferLength);
                             
                             for (int i = 0; i < bufferLength; i++)
                             {
-                                _VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x __Run___AData;
+                                _VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x Output_OutData;
                                 
-                                __Run___AData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x)__Update___ABuffer[i]).Update();
+                                Output_OutData = ((_VVVV_Transform_NineSlice_.VVVV.Transform.VVVV_Transform_NineSliceApplication_P8XhZVOEYxoM5dZbnMFS4x)Input_InBuffer[i]).Update();
                                 // Kept in the upper half so the inputs read in the lower half are
                                 // not overwritten.
-                                __Update___ABuffer[i + bufferSize] = __Run___AData;
+                                Input_InBuffer[i + bufferSize] = Output_OutData;
                             }
                             
                             // Writes the results from the upper half.
-                            __Run___AWriter.Write(__Update___ABuffer, bufferSize, bufferLength);
+                            Output_OutWriter.Write(Input_InBuffer, bufferSize, bufferLength);
                             length -= bufferLength;
                         }
                     }
                     finally
                     {
                         // The buffer is returned to the pool even if an Update throws.
-                        global::VVVV.Utils.Streams.MemoryPool<object>.PutArray(__Update___ABuffer);
+                        global::VVVV.Utils.Streams.MemoryPool<object>.PutArray(Input_InBuffer);
                     }
                 }
             }
             finally
             {
-                __Update___AReader.Dispose();
-                __Run___AWriter.Dispose();
+                Input_InReader.Dispose();
+                Output_OutWriter.Dispose();
             }
         }
     }
@@ -698,43 +698,43 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 128
             // Maps a rectangle given in unit space, with x to the right and y measured downward
             // from the top, onto a quad centred on the origin with y pointing up.
-            float Unity__float___1 = (float)(0.5);
+            float half = (float)(0.5);
             
             #line 129
             // Shifting by one half centres the unit square on the origin; x keeps its direction.
-            float _Subtract_OP5_FLOAT_1 = (float)(Left_In - Unity__float___1);
+            float left = (float)(Left_In - half);
             
             #line 130
-            float _Subtract_OP61 = (float)(Right_In - Unity__float___1);
+            float right = (float)(Right_In - half);
             
             #line 131
             // y is negated as well as shifted, so a top edge of 0 becomes +0.5 and a bottom edge
             // of 1 becomes -0.5.
-            float _Subtract_OP5_FLOAT = (float)(Unity__float___1 - Top_In);
+            float top = (float)(half - Top_In);
             
             #line 132
-            float _Subtract_OP5_FLOAT_2 = (float)(Unity__float___1 - Bottom_In);
+            float bottom = (float)(half - Bottom_In);
             
             #line 135 "FromLTRB (Rectangle)"
-            Xenko.Core.Mathematics.RectangleF _FromLTRB_Rectangle_;
+            Xenko.Core.Mathematics.RectangleF rectangle;
             
             // Example: Left 0.25, Right 0.75, Top 0.25, Bottom 0.75 gives the edges -0.25, 0.25,
             // 0.25 and -0.25, the middle half of the centred square.
-            _FromLTRB_Rectangle_ = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)_Subtract_OP5_FLOAT_1, (System.Single)_Subtract_OP61, (System.Single)_Subtract_OP5_FLOAT, (System.Single)_Subtract_OP5_FLOAT_2);
+            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)left, (System.Single)right, (System.Single)top, (System.Single)bottom);
             
             #line 136 "ToQuadTransformation (Rectangle)"
             
             // The rectangle is returned as well, because ScaleRectangles later reads the widths
             // and heights of individual slices.
-            Xenko.Core.Mathematics.Matrix ToQuadTransformation_Rectangle__out__ = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(_FromLTRB_Rectangle_));
+            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(rectangle));
             
             #line 139
             
             {
                 #line 135 "FromLTRB (Rectangle)"
-                Rectangle_Out = _FromLTRB_Rectangle_;
+                Rectangle_Out = rectangle;
                 #line 140
-                return ToQuadTransformation_Rectangle__out__;
+                return quadTransformation;
             }
             
         }
@@ -760,12 +760,12 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             float Unity__float___321 = (float)(1.0);
             
             #line 1172
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes__out__;
+            Xenko.Core.Mathematics.Matrix texture8;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes__Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle8;
             // Right_In and Bottom_In here are inner edge coordinates from the near side, not
             // margins, so this slice spans x from Right_In to 1 and y from Bottom_In to 1.
-            _RectToQuad_Nodes__out__ = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out _RectToQuad_Nodes__Rectangle_Out);
+            texture8 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle8);
             
             #line 1173
             
@@ -776,168 +776,168 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             float Unity__float___11223 = (float)(0.0);
             
             #line 1175 "RectToCenterQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___1_out__;
+            Xenko.Core.Mathematics.Matrix texture0;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___1_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle0;
             // Spans x from 0 to Left_In and y from 0 to Top_In. It is the first rectangle added
             // below.
-            _RectToQuad_Nodes___1_out__ = RectToCenterQuad((System.Single)(Unity__float____112232), (System.Single)(Left_In), (System.Single)(Unity__float___11223), (System.Single)(Top_In), out _RectToQuad_Nodes___1_Rectangle_Out);
+            texture0 = RectToCenterQuad((System.Single)(Unity__float____112232), (System.Single)(Left_In), (System.Single)(Unity__float___11223), (System.Single)(Top_In), out rectangle0);
             
             #line 1180
             
             float Unity__float____112233 = (float)(0.0);
             
             #line 1181 "RectToCenterQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___2_out__;
+            Xenko.Core.Mathematics.Matrix texture1;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___2_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle1;
             // Spans x from Left_In to Right_In and y from 0 to Top_In.
-            _RectToQuad_Nodes___2_out__ = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Unity__float____112233), (System.Single)(Top_In), out _RectToQuad_Nodes___2_Rectangle_Out);
+            texture1 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Unity__float____112233), (System.Single)(Top_In), out rectangle1);
             
             #line 1187
             
             float Unity__float___1123 = (float)(0.0);
             
             #line 1188 "RectToCenterQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___3_out__;
+            Xenko.Core.Mathematics.Matrix texture2;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___3_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle2;
             // Spans x from Right_In to 1 and y from 0 to Top_In.
-            _RectToQuad_Nodes___3_out__ = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Unity__float___1123), (System.Single)(Top_In), out _RectToQuad_Nodes___3_Rectangle_Out);
+            texture2 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Unity__float___1123), (System.Single)(Top_In), out rectangle2);
             
             #line 1194
             
             float Unity__float___112 = (float)(0.0);
             
             #line 1195 "RectToCenterQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___4_out__;
+            Xenko.Core.Mathematics.Matrix texture3;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___4_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle3;
             // Spans x from 0 to Left_In and y from Top_In to Bottom_In.
-            _RectToQuad_Nodes___4_out__ = RectToCenterQuad((System.Single)(Unity__float___112), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad_Nodes___4_Rectangle_Out);
+            texture3 = RectToCenterQuad((System.Single)(Unity__float___112), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle3);
             
             #line 1201
             
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___5_out__;
+            Xenko.Core.Mathematics.Matrix texture4;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___5_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle4;
             // The centre slice, bounded by all four inner edges. It ends up at index 4, where
             // ScaleRectangles expects it.
-            _RectToQuad_Nodes___5_out__ = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad_Nodes___5_Rectangle_Out);
+            texture4 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle4);
             
             #line 1208
             
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___6_out__;
+            Xenko.Core.Mathematics.Matrix texture5;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___6_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle5;
             // Spans x from Right_In to 1 and y from Top_In to Bottom_In.
-            _RectToQuad_Nodes___6_out__ = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad_Nodes___6_Rectangle_Out);
+            texture5 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle5);
             
             #line 1215
             
             float Unity__float___1121 = (float)(0.0);
             
             #line 1216 "RectToCenterQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___7_out__;
+            Xenko.Core.Mathematics.Matrix texture6;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___7_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle6;
             // Spans x from 0 to Left_In and y from Bottom_In to 1.
-            _RectToQuad_Nodes___7_out__ = RectToCenterQuad((System.Single)(Unity__float___1121), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out _RectToQuad_Nodes___7_Rectangle_Out);
+            texture6 = RectToCenterQuad((System.Single)(Unity__float___1121), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle6);
             
             #line 1221
             
-            Xenko.Core.Mathematics.Matrix _RectToQuad_Nodes___8_out__;
+            Xenko.Core.Mathematics.Matrix texture7;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad_Nodes___8_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle7;
             // Spans x from Left_In to Right_In and y from Bottom_In to 1.
-            _RectToQuad_Nodes___8_out__ = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out _RectToQuad_Nodes___8_Rectangle_Out);
+            texture7 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle7);
             
             #line 1231
             // The order of the Add calls below, not the order of the computations above, sets each
             // slice's index. It runs row by row from y = 0 and left to right within each row.
-            var _AppendRectangleToPin_iterator_ = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.RectangleF>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.RectangleF>(), (int)(9));
+            var rectangleBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.RectangleF>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.RectangleF>(), (int)(9));
             
             #line 1230
             // Index 0: the corner at x 0 to Left_In, y 0 to Top_In. ScaleRectangles reads its
             // width and height as the border size on one side.
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___1_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle0));
             
             #line 1237
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___2_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle1));
             
             #line 1244
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___3_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle2));
             
             #line 1251
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___4_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle3));
             
             #line 1258
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___5_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle4));
             
             #line 1265
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___6_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle5));
             
             #line 1272
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___7_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle6));
             
             #line 1279
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes___8_Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle7));
             
             #line 1229
             // Index 8: the opposite corner, added last although it was computed first.
             // ScaleRectangles reads its size as the border on the other side.
-            _AppendRectangleToPin_iterator_.Add((Xenko.Core.Mathematics.RectangleF)(_RectToQuad_Nodes__Rectangle_Out));
+            rectangleBuilder.Add((Xenko.Core.Mathematics.RectangleF)(rectangle8));
             
             #line 1231
-            var _RectangleSpread_1rUovX = _AppendRectangleToPin_iterator_.Commit();
+            var rectangleSpread = rectangleBuilder.Commit();
             
             #line 1232
-            var _ConsRectangle_1rUovX = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.RectangleF>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF>)(_RectangleSpread_1rUovX));
+            var rectangles = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.RectangleF>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF>)(rectangleSpread));
             
             #line 1290
             // Texture matrices must be added in exactly the same order as the rectangles, so
             // texture i still matches rectangle i and quad i.
-            var _AppendMatrixToPin_iterator_ = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
+            var textureBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
             
             #line 1289
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___1_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture0));
             
             #line 1296
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___2_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture1));
             
             #line 1303
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___3_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture2));
             
             #line 1310
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___4_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture3));
             
             #line 1317
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___5_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture4));
             
             #line 1324
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___6_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture5));
             
             #line 1331
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___7_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture6));
             
             #line 1338
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes___8_out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture7));
             
             #line 1288
             // Index 8 again, matching the last rectangle added.
-            _AppendMatrixToPin_iterator_.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad_Nodes__out__));
+            textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture8));
             
             #line 1290
-            var _MatrixSpread_1rUovX = _AppendMatrixToPin_iterator_.Commit();
+            var matrixSpread = textureBuilder.Commit();
             
             #line 1242
-            var _ConsMatrix_1rUovX = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(_MatrixSpread_1rUovX));
+            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(matrixSpread));
             
             #line 1348
-            Texture_Transformations_Out = _ConsMatrix_1rUovX;
+            Texture_Transformations_Out = matrices;
             
             #line 1348
-            return _ConsRectangle_1rUovX;
+            return rectangles;
         }
         
         /// <summary>
@@ -953,14 +953,14 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1354
             // Index 0 is the corner nearest the Min edges; its width and height set the border
             // size on those sides.
-            var _GetSlidingWindow_1rUovX_iterator_ = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[0]);
+            var minCorner = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[0]);
             #line 1355 "Height (Rectangle) (Transform)"
             
-            System.Single _Height_Rectangle_Transform__Height__out__ = (System.Single)(_GetSlidingWindow_1rUovX_iterator_.Height);
+            System.Single minCornerHeight = (System.Single)(minCorner.Height);
             
             #line 1357
             // Index 4 is the centre slice, which is the only one that changes size with scale.
-            var _GetSlidingWindow_1rUovX_iterator__1 = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[4]);
+            var centre = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[4]);
             
             #line 1356
             
@@ -968,7 +968,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             
             #line 1359
             // At a scale of 1 both components are zero, so the centre keeps its unit-space size.
-            float _Subtract_OP4_FLOAT_14341 = (float)(Scale_X_In - Unity__float___3226);
+            float growthX = (float)(Scale_X_In - Unity__float___3226);
             
             #line 1360
             float Unity__float___32261 = (float)(1);
@@ -976,83 +976,83 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1361
             // y uses 1 - Scale_Y instead of Scale_Y - 1 because the slices are built with y
             // pointing up, as in RectToCenterQuad.
-            float _Subtract_OP4_FLOAT_2 = (float)(Unity__float___32261 - Scale_Y_In);
+            float growthY = (float)(Unity__float___32261 - Scale_Y_In);
             
             #line 1358 "Multiply (2d)"
             
-            Xenko.Core.Mathematics.Vector2 _Multiply_2D__Result_OUT = (Xenko.Core.Mathematics.Vector2)new Xenko.Core.Mathematics.Vector2((System.Single)_Subtract_OP4_FLOAT_14341, (System.Single)_Subtract_OP4_FLOAT_2);
+            Xenko.Core.Mathematics.Vector2 growth = (Xenko.Core.Mathematics.Vector2)new Xenko.Core.Mathematics.Vector2((System.Single)growthX, (System.Single)growthY);
             
             #line 1362
             
             float Unity__float___322 = (float)(0.5);
             #line 1363 "Multiply (2d) (Vector)"
-            Xenko.Core.Mathematics.Vector2 _Multiply_2D___Vector__out__;
+            Xenko.Core.Mathematics.Vector2 growthPerSide;
             
             // Halved because the growth is shared between the two opposite sides. For example,
             // Scale X 3 gives (3 - 1) * 0.5 = 1 in x, and Scale Y 3 gives (1 - 3) * 0.5 = -1 in y.
             VL.Lib.Mathematics.Vector2Nodes.Scale(
-                ref _Multiply_2D__Result_OUT, 
-                out _Multiply_2D___Vector__out__, 
+                ref growth, 
+                out growthPerSide, 
                 (System.Single)(Unity__float___322));
             
             #line 1365 "Scale (Rectangles)"
             
-            Xenko.Core.Mathematics.RectangleF ___VVV___Scale_Rectangles__Multiplication___Scale_Value___out__32622 = (Xenko.Core.Mathematics.RectangleF)(VL.Lib.Mathematics.RectangleNodes.Scale(
-                ref _GetSlidingWindow_1rUovX_iterator__1, 
-                ref _Multiply_2D___Vector__out__));
+            Xenko.Core.Mathematics.RectangleF scaledCentre = (Xenko.Core.Mathematics.RectangleF)(VL.Lib.Mathematics.RectangleNodes.Scale(
+                ref centre, 
+                ref growthPerSide));
             
             #line 1366 "Rectangle (Rectangle)"
             
-            System.Single _Rectangle_Rectangle__Left____out__ = (System.Single)(0);
+            System.Single innerLeft = (System.Single)(0);
             
             
-            System.Single _Rectangle_Rectangle__Right____out__ = (System.Single)(0);
+            System.Single innerRight = (System.Single)(0);
             
             
-            System.Single _Rectangle_Rectangle__Top____out__ = (System.Single)(0);
-            System.Single _Rectangle_Rectangle__Bottom____out__ = (System.Single)(0);
+            System.Single innerTop = (System.Single)(0);
+            System.Single innerBottom = (System.Single)(0);
             
             // The edges of the scaled centre become the inner bounds of the quad layout.
             VL.Lib.Mathematics.RectangleNodes.Rectangle(
-                ref ___VVV___Scale_Rectangles__Multiplication___Scale_Value___out__32622, 
-                out _Rectangle_Rectangle__Left____out__, 
-                out _Rectangle_Rectangle__Right____out__, 
-                out _Rectangle_Rectangle__Top____out__, 
-                out _Rectangle_Rectangle__Bottom____out__);
+                ref scaledCentre, 
+                out innerLeft, 
+                out innerRight, 
+                out innerTop, 
+                out innerBottom);
             
             #line 1378
             // Index 8 is the opposite corner; its width and height set the border size on the Max
             // sides.
-            var _GetSlidingWindow_1rUovX_iterator__2 = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[8]);
+            var maxCorner = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[8]);
             #line 1379 "Width (Rectangle) (Transform)"
             
-            System.Single _Width_Rectangle_Transform__Width__out__ = (System.Single)(_GetSlidingWindow_1rUovX_iterator__2.Width);
+            System.Single maxCornerWidth = (System.Single)(maxCorner.Width);
             #line 1380 "Subtract (Spreads)"
             
             // The outer bounds are the inner bounds pushed outward by the corner sizes, so the
             // borders keep the thickness they had before scaling.
-            float _Subtract_Spreads_SingleOutput_ = (float)(_Rectangle_Rectangle__Left____out__ - _GetSlidingWindow_1rUovX_iterator_.Width);
+            float outerLeft = (float)(innerLeft - minCorner.Width);
             
             #line 1382 "Add (2d)"
             
             // Example: an inner right edge of 1.0 and a corner width of 0.25 give an outer edge of
             // 1.25.
-            float _Add_2d_X_out_ = (float)(_Rectangle_Rectangle__Right____out__ + _Width_Rectangle_Transform__Width__out__);
+            float outerRight = (float)(innerRight + maxCornerWidth);
             #line 1383 "Subtract (Spreads)"
             
-            float _Subtract_Spreads_SingleOutput__1 = (float)(_Rectangle_Rectangle__Top____out__ - _Height_Rectangle_Transform__Height__out__);
+            float outerTop = (float)(innerTop - minCornerHeight);
             #line 1384 "Add (2d)"
             
-            float _Add_2d_Y_out_ = (float)(_Rectangle_Rectangle__Bottom____out__ + _GetSlidingWindow_1rUovX_iterator__2.Height);
+            float outerBottom = (float)(innerBottom + maxCorner.Height);
             #line 1386
-            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> _BordersToQuads_NineSlice__out__;
+            VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> quads;
             
             // The argument order is min, inner, inner, max for x, then the same for y, matching
             // BordersToQuads. Swapping a pair mirrors or inverts slices.
-            _BordersToQuads_NineSlice__out__ = BordersToQuads((System.Single)(_Subtract_Spreads_SingleOutput_), (System.Single)(_Rectangle_Rectangle__Left____out__), (System.Single)(_Rectangle_Rectangle__Right____out__), (System.Single)(_Add_2d_X_out_), (System.Single)(_Subtract_Spreads_SingleOutput__1), (System.Single)(_Rectangle_Rectangle__Top____out__), (System.Single)(_Rectangle_Rectangle__Bottom____out__), (System.Single)(_Add_2d_Y_out_));
+            quads = BordersToQuads((System.Single)(outerLeft), (System.Single)(innerLeft), (System.Single)(innerRight), (System.Single)(outerRight), (System.Single)(outerTop), (System.Single)(innerTop), (System.Single)(innerBottom), (System.Single)(outerBottom));
             
             #line 1354
-            return _BordersToQuads_NineSlice__out__;
+            return quads;
         }
         
         /// <summary>
@@ -1075,105 +1075,105 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1401 "RectToQuad (NineSlice)"
             // Turns four bounds per axis into nine quads. Each slice lies between two neighbouring
             // bounds, so neighbours share edges and no gaps appear.
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes__out__;
+            Xenko.Core.Mathematics.Matrix quad4;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes__Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle4;
             // The centre quad, between both pairs of inner bounds.
-            _RectToQuad2_Nodes__out__ = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad2_Nodes__Rectangle_Out);
+            quad4 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle4);
             
             #line 1408 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___1_out__;
+            Xenko.Core.Mathematics.Matrix quad5;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___1_Rectangle_Out;
-            _RectToQuad2_Nodes___1_out__ = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad2_Nodes___1_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle5;
+            quad5 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle5);
             
             #line 1415 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___2_out__;
+            Xenko.Core.Mathematics.Matrix quad0;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___2_Rectangle_Out;
+            Xenko.Core.Mathematics.RectangleF rectangle0;
             // The corner between the Min bounds and the inner bounds.
-            _RectToQuad2_Nodes___2_out__ = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out _RectToQuad2_Nodes___2_Rectangle_Out);
+            quad0 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle0);
             
             #line 1422 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___3_out__;
+            Xenko.Core.Mathematics.Matrix quad1;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___3_Rectangle_Out;
-            _RectToQuad2_Nodes___3_out__ = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out _RectToQuad2_Nodes___3_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle1;
+            quad1 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle1);
             
             #line 1429 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___4_out__;
+            Xenko.Core.Mathematics.Matrix quad2;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___4_Rectangle_Out;
-            _RectToQuad2_Nodes___4_out__ = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out _RectToQuad2_Nodes___4_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle2;
+            quad2 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle2);
             
             #line 1436 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___5_out__;
+            Xenko.Core.Mathematics.Matrix quad3;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___5_Rectangle_Out;
-            _RectToQuad2_Nodes___5_out__ = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out _RectToQuad2_Nodes___5_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle3;
+            quad3 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle3);
             
             #line 1443 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___6_out__;
+            Xenko.Core.Mathematics.Matrix quad6;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___6_Rectangle_Out;
-            _RectToQuad2_Nodes___6_out__ = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out _RectToQuad2_Nodes___6_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle6;
+            quad6 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle6);
             
             #line 1450 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___7_out__;
+            Xenko.Core.Mathematics.Matrix quad7;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___7_Rectangle_Out;
-            _RectToQuad2_Nodes___7_out__ = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out _RectToQuad2_Nodes___7_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle7;
+            quad7 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle7);
             
             #line 1457 "RectToQuad (NineSlice)"
-            Xenko.Core.Mathematics.Matrix _RectToQuad2_Nodes___8_out__;
+            Xenko.Core.Mathematics.Matrix quad8;
             
-            Xenko.Core.Mathematics.RectangleF _RectToQuad2_Nodes___8_Rectangle_Out;
-            _RectToQuad2_Nodes___8_out__ = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out _RectToQuad2_Nodes___8_Rectangle_Out);
+            Xenko.Core.Mathematics.RectangleF rectangle8;
+            quad8 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle8);
             
             #line 1464
             // The Add order below puts the quads in the same row-major order as NineSlices: first
             // the Min_Y row, then the middle, then the Max_Y row, each from Min_X to Max_X. That
             // keeps the quads paired with the texture matrices.
-            var _AppendMatrixToPin_iterator__1 = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
+            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
             
             #line 1463
             // Index 0: the Min_X, Min_Y corner.
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___2_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad0));
             
             #line 1483
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___3_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad1));
             
             #line 1473
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___4_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad2));
             
             #line 1480
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___5_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad3));
             
             #line 1472
             // Index 4: the centre quad.
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes__out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad4));
             
             #line 1462
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___1_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad5));
             
             #line 1484
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___6_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad6));
             
             #line 1494
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___7_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad7));
             
             #line 1493
             // Index 8: the Max_X, Max_Y corner.
-            _AppendMatrixToPin_iterator__1.Add((Xenko.Core.Mathematics.Matrix)(_RectToQuad2_Nodes___8_out__));
+            quadBuilder.Add((Xenko.Core.Mathematics.Matrix)(quad8));
             
             #line 1464
-            var _MatrixSpread_1rUovX = _AppendMatrixToPin_iterator__1.Commit();
+            var matrixSpread = quadBuilder.Commit();
             
             #line 1498
-            var _ConsMatrix_1rUovX = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(_MatrixSpread_1rUovX));
+            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(matrixSpread));
             
             #line 1498
-            return _ConsMatrix_1rUovX;
+            return matrices;
         }
         
         /// <summary>
@@ -1191,22 +1191,22 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1520 "FromLTRB (Rectangle)"
             // Unlike RectToCenterQuad, the bounds are used as given with no centring or y flip,
             // because ScaleRectangles already works in the centred space.
-            Xenko.Core.Mathematics.RectangleF _FromLTRB_Rectangle_;
+            Xenko.Core.Mathematics.RectangleF rectangle;
             
-            _FromLTRB_Rectangle_ = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In));
+            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In));
             
             #line 1521 "ToQuadTransformation (Rectangle)"
             
-            Xenko.Core.Mathematics.Matrix ToQuadTransformation_Rectangle__out__ = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(_FromLTRB_Rectangle_));
+            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(rectangle));
             
             #line 1524
             
             {
                 #line 1520 "FromLTRB (Rectangle)"
                 // The rectangle is returned alongside the matrix.
-                Rectangle_Out = _FromLTRB_Rectangle_;
+                Rectangle_Out = rectangle;
                 #line 1525
-                return ToQuadTransformation_Rectangle__out__;
+                return quadTransformation;
             }
             
         }
