@@ -147,25 +147,17 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
         public NineSlice_C Update(Xenko.Core.Mathematics.Matrix Transformation_In, System.Single Scale_X_In, System.Single Scale_Y_In, System.Single Left_In, System.Single Right_In, System.Single Top_In, System.Single Bottom_In, out VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> Quad_Transformation_Out, out VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> Texture_Transformation_Out)
         #line 54 "VVVV.Transform.NineSlice.vl"
         {
-            #line 55
+            #line 56
             // Right and Bottom arrive as margins measured from the far edges of the unit square.
             // Subtracting them from one turns them into edge coordinates measured from the near
             // side, which is what NineSlices expects.
-            float Unity__float___3221 = (float)(1.0f);
-            
-            
-            #line 56
             // For example, Right = 0.25 becomes an inner right edge at x = 0.75.
-            float rightEdge = (float)(Unity__float___3221 - Right_In);
-            
-            #line 57
-            float Unity__float___32211 = (float)(1.0f);
-            
+            float rightEdge = 1.0f - Right_In;
             
             #line 58
             // Likewise Bottom = 0.25 becomes an inner bottom edge at y = 0.75. A margin above one
             // gives a negative coordinate, and the slices then overlap or invert.
-            float bottomEdge = (float)(Unity__float___32211 - Bottom_In);
+            float bottomEdge = 1.0f - Bottom_In;
             
             #line 59 "Pad (XYMVSG)"
             VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF> rectangles;
@@ -173,7 +165,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             // Returns the nine unit-space rectangles and, through the out parameter, their nine
             // texture matrices. Both are in the same row order, so index i of one belongs to index
             // i of the other.
-            rectangles = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.NineSlices(Left_In, (System.Single)rightEdge, Top_In, (System.Single)bottomEdge, out textureTransformations);
+            rectangles = _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils._Operations_.NineSlices(Left_In, rightEdge, Top_In, bottomEdge, out textureTransformations);
             
             #line 64
             // Turns the rectangles into nine quad matrices. The border slices keep their
@@ -183,7 +175,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             #line 65
             // Seeded with last frame's spread and a capacity of 16 so the builder can reuse the
             // previous result; nine entries are added each frame.
-            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(this.__splicer__9655, (int)(16));
+            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(this.__splicer__9655, 16);
             
             try
             {
@@ -254,33 +246,33 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
             #line 43 "Overwrite (Transform)"
             // Runs the node once with fixed sample inputs: the default matrix, a scale of 1 on
             // both axes, and margins Left 0.25, Right 0.75, Top 0, Bottom 0.75.
-            Xenko.Core.Mathematics.Matrix transformation = (Xenko.Core.Mathematics.Matrix)(DefaultTransformation);
+            Xenko.Core.Mathematics.Matrix transformation = DefaultTransformation;
             #line 46 "FromLTRB (Rectangle)"
             // With these values Update passes NineSlices the edges 0.25, 1 - 0.75 = 0.25, 0 and 1
             // - 0.75 = 0.25.
-            float scaleX = (float)(1.0f);
+            float scaleX = 1.0f;
             
             #line 47 "FromLTRB (Rectangle)"
-            float scaleY = (float)(1.0f);
+            float scaleY = 1.0f;
             
             #line 48 "FromLTRB (Rectangle)"
-            float left = (float)(0.25f);
+            float left = 0.25f;
             
             #line 49 "FromLTRB (Rectangle)"
-            float right = (float)(0.75f);
+            float right = 0.75f;
             
             #line 50 "FromLTRB (Rectangle)"
-            float top = (float)(0);
+            float top = 0f;
             
             #line 51 "FromLTRB (Rectangle)"
-            float bottom = (float)(0.75f);
+            float bottom = 0.75f;
             #line 43 "Overwrite (Transform)"
             NineSlice_C output;
             
             VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> quadTransformations;
             VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> textureTransformations;
             // The returned spreads are discarded; only the updated node instance is returned.
-            output = Input_In.Update((Xenko.Core.Mathematics.Matrix)(transformation), scaleX, scaleY, left, right, top, bottom, out quadTransformations, out textureTransformations);
+            output = Input_In.Update(transformation, scaleX, scaleY, left, right, top, bottom, out quadTransformations, out textureTransformations);
             
             #line 52
             return output;
@@ -290,7 +282,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform
         /// <summary>
         /// Evaluated once when the class is initialized and shared by every call to __RunNineSlice.
         /// </summary>
-        private static Xenko.Core.Mathematics.Matrix DefaultTransformation = (Xenko.Core.Mathematics.Matrix)(_CoreLibBasics_._3D.Matrix._Operations_.CreateDefault());
+        private static Xenko.Core.Mathematics.Matrix DefaultTransformation = _CoreLibBasics_._3D.Matrix._Operations_.CreateDefault();
     }
 }
 namespace _VVVV_Transform_NineSlice_.VVVV.Transform
@@ -698,35 +690,35 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 128
             // Maps a rectangle given in unit space, with x to the right and y measured downward
             // from the top, onto a quad centred on the origin with y pointing up.
-            float half = (float)(0.5);
+            float half = 0.5f;
             
             #line 129
             // Shifting by one half centres the unit square on the origin; x keeps its direction.
-            float left = (float)(Left_In - half);
+            float left = Left_In - half;
             
             #line 130
-            float right = (float)(Right_In - half);
+            float right = Right_In - half;
             
             #line 131
             // y is negated as well as shifted, so a top edge of 0 becomes +0.5 and a bottom edge
             // of 1 becomes -0.5.
-            float top = (float)(half - Top_In);
+            float top = half - Top_In;
             
             #line 132
-            float bottom = (float)(half - Bottom_In);
+            float bottom = half - Bottom_In;
             
             #line 135 "FromLTRB (Rectangle)"
             Xenko.Core.Mathematics.RectangleF rectangle;
             
             // Example: Left 0.25, Right 0.75, Top 0.25, Bottom 0.75 gives the edges -0.25, 0.25,
             // 0.25 and -0.25, the middle half of the centred square.
-            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)left, (System.Single)right, (System.Single)top, (System.Single)bottom);
+            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB(left, right, top, bottom);
             
             #line 136 "ToQuadTransformation (Rectangle)"
             
             // The rectangle is returned as well, because ScaleRectangles later reads the widths
             // and heights of individual slices.
-            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(rectangle));
+            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation(rectangle);
             
             #line 139
             
@@ -756,24 +748,13 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
         public static VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF> NineSlices(System.Single Left_In, System.Single Right_In, System.Single Top_In, System.Single Bottom_In, out VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> Texture_Transformations_Out)
         #line 1170 "VVVV.Transform.NineSlice.vl"
         {
-            #line 1171
-            float Unity__float___321 = (float)(1.0);
-            
             #line 1172
             Xenko.Core.Mathematics.Matrix texture8;
             
             Xenko.Core.Mathematics.RectangleF rectangle8;
             // Right_In and Bottom_In here are inner edge coordinates from the near side, not
             // margins, so this slice spans x from Right_In to 1 and y from Bottom_In to 1.
-            texture8 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle8);
-            
-            #line 1173
-            
-            float Unity__float____112232 = (float)(0.0);
-            
-            #line 1174
-            
-            float Unity__float___11223 = (float)(0.0);
+            texture8 = RectToCenterQuad(Right_In, 1.0f, Bottom_In, 1.0f, out rectangle8);
             
             #line 1175 "RectToCenterQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix texture0;
@@ -781,40 +762,28 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             Xenko.Core.Mathematics.RectangleF rectangle0;
             // Spans x from 0 to Left_In and y from 0 to Top_In. It is the first rectangle added
             // below.
-            texture0 = RectToCenterQuad((System.Single)(Unity__float____112232), (System.Single)(Left_In), (System.Single)(Unity__float___11223), (System.Single)(Top_In), out rectangle0);
-            
-            #line 1180
-            
-            float Unity__float____112233 = (float)(0.0);
+            texture0 = RectToCenterQuad(0.0f, Left_In, 0.0f, Top_In, out rectangle0);
             
             #line 1181 "RectToCenterQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix texture1;
             
             Xenko.Core.Mathematics.RectangleF rectangle1;
             // Spans x from Left_In to Right_In and y from 0 to Top_In.
-            texture1 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Unity__float____112233), (System.Single)(Top_In), out rectangle1);
-            
-            #line 1187
-            
-            float Unity__float___1123 = (float)(0.0);
+            texture1 = RectToCenterQuad(Left_In, Right_In, 0.0f, Top_In, out rectangle1);
             
             #line 1188 "RectToCenterQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix texture2;
             
             Xenko.Core.Mathematics.RectangleF rectangle2;
             // Spans x from Right_In to 1 and y from 0 to Top_In.
-            texture2 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Unity__float___1123), (System.Single)(Top_In), out rectangle2);
-            
-            #line 1194
-            
-            float Unity__float___112 = (float)(0.0);
+            texture2 = RectToCenterQuad(Right_In, 1.0f, 0.0f, Top_In, out rectangle2);
             
             #line 1195 "RectToCenterQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix texture3;
             
             Xenko.Core.Mathematics.RectangleF rectangle3;
             // Spans x from 0 to Left_In and y from Top_In to Bottom_In.
-            texture3 = RectToCenterQuad((System.Single)(Unity__float___112), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle3);
+            texture3 = RectToCenterQuad(0.0f, Left_In, Top_In, Bottom_In, out rectangle3);
             
             #line 1201
             
@@ -823,7 +792,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             Xenko.Core.Mathematics.RectangleF rectangle4;
             // The centre slice, bounded by all four inner edges. It ends up at index 4, where
             // ScaleRectangles expects it.
-            texture4 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle4);
+            texture4 = RectToCenterQuad(Left_In, Right_In, Top_In, Bottom_In, out rectangle4);
             
             #line 1208
             
@@ -831,18 +800,14 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             
             Xenko.Core.Mathematics.RectangleF rectangle5;
             // Spans x from Right_In to 1 and y from Top_In to Bottom_In.
-            texture5 = RectToCenterQuad((System.Single)(Right_In), (System.Single)(Unity__float___321), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle5);
-            
-            #line 1215
-            
-            float Unity__float___1121 = (float)(0.0);
+            texture5 = RectToCenterQuad(Right_In, 1.0f, Top_In, Bottom_In, out rectangle5);
             
             #line 1216 "RectToCenterQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix texture6;
             
             Xenko.Core.Mathematics.RectangleF rectangle6;
             // Spans x from 0 to Left_In and y from Bottom_In to 1.
-            texture6 = RectToCenterQuad((System.Single)(Unity__float___1121), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle6);
+            texture6 = RectToCenterQuad(0.0f, Left_In, Bottom_In, 1.0f, out rectangle6);
             
             #line 1221
             
@@ -850,12 +815,12 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             
             Xenko.Core.Mathematics.RectangleF rectangle7;
             // Spans x from Left_In to Right_In and y from Bottom_In to 1.
-            texture7 = RectToCenterQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Unity__float___321), out rectangle7);
+            texture7 = RectToCenterQuad(Left_In, Right_In, Bottom_In, 1.0f, out rectangle7);
             
             #line 1231
             // The order of the Add calls below, not the order of the computations above, sets each
             // slice's index. It runs row by row from y = 0 and left to right within each row.
-            var rectangleBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.RectangleF>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.RectangleF>(), (int)(9));
+            var rectangleBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.RectangleF>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.RectangleF>(), 9);
             
             #line 1230
             // Index 0: the corner at x 0 to Left_In, y 0 to Top_In. ScaleRectangles reads its
@@ -892,12 +857,12 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             var rectangleSpread = rectangleBuilder.Commit();
             
             #line 1232
-            var rectangles = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.RectangleF>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.RectangleF>)(rectangleSpread));
+            var rectangles = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.RectangleF>(rectangleSpread);
             
             #line 1290
             // Texture matrices must be added in exactly the same order as the rectangles, so
             // texture i still matches rectangle i and quad i.
-            var textureBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
+            var textureBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), 9);
             
             #line 1289
             textureBuilder.Add((Xenko.Core.Mathematics.Matrix)(texture0));
@@ -931,7 +896,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             var matrixSpread = textureBuilder.Commit();
             
             #line 1242
-            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(matrixSpread));
+            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>(matrixSpread);
             
             #line 1348
             Texture_Transformations_Out = matrices;
@@ -953,38 +918,25 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1354
             // Index 0 is the corner nearest the Min edges; its width and height set the border
             // size on those sides.
-            var minCorner = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[0]);
-            #line 1355 "Height (Rectangle) (Transform)"
-            
-            System.Single minCornerHeight = (System.Single)(minCorner.Height);
+            var minCorner = Rectangles_In[0];
             
             #line 1357
             // Index 4 is the centre slice, which is the only one that changes size with scale.
-            var centre = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[4]);
-            
-            #line 1356
-            
-            float Unity__float___3226 = (float)(1);
+            var centre = Rectangles_In[4];
             
             #line 1359
             // At a scale of 1 both components are zero, so the centre keeps its unit-space size.
-            float growthX = (float)(Scale_X_In - Unity__float___3226);
-            
-            #line 1360
-            float Unity__float___32261 = (float)(1);
+            float growthX = Scale_X_In - 1f;
             
             #line 1361
             // y uses 1 - Scale_Y instead of Scale_Y - 1 because the slices are built with y
             // pointing up, as in RectToCenterQuad.
-            float growthY = (float)(Unity__float___32261 - Scale_Y_In);
+            float growthY = 1f - Scale_Y_In;
             
             #line 1358 "Multiply (2d)"
             
-            Xenko.Core.Mathematics.Vector2 growth = (Xenko.Core.Mathematics.Vector2)new Xenko.Core.Mathematics.Vector2((System.Single)growthX, (System.Single)growthY);
+            Xenko.Core.Mathematics.Vector2 growth = new Xenko.Core.Mathematics.Vector2(growthX, growthY);
             
-            #line 1362
-            
-            float Unity__float___322 = (float)(0.5);
             #line 1363 "Multiply (2d) (Vector)"
             Xenko.Core.Mathematics.Vector2 growthPerSide;
             
@@ -993,24 +945,24 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             VL.Lib.Mathematics.Vector2Nodes.Scale(
                 ref growth, 
                 out growthPerSide, 
-                (System.Single)(Unity__float___322));
+                0.5f);
             
             #line 1365 "Scale (Rectangles)"
             
-            Xenko.Core.Mathematics.RectangleF scaledCentre = (Xenko.Core.Mathematics.RectangleF)(VL.Lib.Mathematics.RectangleNodes.Scale(
+            Xenko.Core.Mathematics.RectangleF scaledCentre = VL.Lib.Mathematics.RectangleNodes.Scale(
                 ref centre, 
-                ref growthPerSide));
+                ref growthPerSide);
             
             #line 1366 "Rectangle (Rectangle)"
             
-            System.Single innerLeft = (System.Single)(0);
+            System.Single innerLeft;
             
             
-            System.Single innerRight = (System.Single)(0);
+            System.Single innerRight;
             
             
-            System.Single innerTop = (System.Single)(0);
-            System.Single innerBottom = (System.Single)(0);
+            System.Single innerTop;
+            System.Single innerBottom;
             
             // The edges of the scaled centre become the inner bounds of the quad layout.
             VL.Lib.Mathematics.RectangleNodes.Rectangle(
@@ -1023,33 +975,30 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             #line 1378
             // Index 8 is the opposite corner; its width and height set the border size on the Max
             // sides.
-            var maxCorner = (Xenko.Core.Mathematics.RectangleF)(Rectangles_In[8]);
-            #line 1379 "Width (Rectangle) (Transform)"
-            
-            System.Single maxCornerWidth = (System.Single)(maxCorner.Width);
+            var maxCorner = Rectangles_In[8];
             #line 1380 "Subtract (Spreads)"
             
             // The outer bounds are the inner bounds pushed outward by the corner sizes, so the
             // borders keep the thickness they had before scaling.
-            float outerLeft = (float)(innerLeft - minCorner.Width);
+            float outerLeft = innerLeft - minCorner.Width;
             
             #line 1382 "Add (2d)"
             
             // Example: an inner right edge of 1.0 and a corner width of 0.25 give an outer edge of
             // 1.25.
-            float outerRight = (float)(innerRight + maxCornerWidth);
+            float outerRight = innerRight + maxCorner.Width;
             #line 1383 "Subtract (Spreads)"
             
-            float outerTop = (float)(innerTop - minCornerHeight);
+            float outerTop = innerTop - minCorner.Height;
             #line 1384 "Add (2d)"
             
-            float outerBottom = (float)(innerBottom + maxCorner.Height);
+            float outerBottom = innerBottom + maxCorner.Height;
             #line 1386
             VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix> quads;
             
             // The argument order is min, inner, inner, max for x, then the same for y, matching
             // BordersToQuads. Swapping a pair mirrors or inverts slices.
-            quads = BordersToQuads((System.Single)(outerLeft), (System.Single)(innerLeft), (System.Single)(innerRight), (System.Single)(outerRight), (System.Single)(outerTop), (System.Single)(innerTop), (System.Single)(innerBottom), (System.Single)(outerBottom));
+            quads = BordersToQuads(outerLeft, innerLeft, innerRight, outerRight, outerTop, innerTop, innerBottom, outerBottom);
             
             #line 1354
             return quads;
@@ -1079,62 +1028,62 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             
             Xenko.Core.Mathematics.RectangleF rectangle4;
             // The centre quad, between both pairs of inner bounds.
-            quad4 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle4);
+            quad4 = RectToQuad(Left_In, Right_In, Top_In, Bottom_In, out rectangle4);
             
             #line 1408 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad5;
             
             Xenko.Core.Mathematics.RectangleF rectangle5;
-            quad5 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle5);
+            quad5 = RectToQuad(Right_In, Max_X_In, Top_In, Bottom_In, out rectangle5);
             
             #line 1415 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad0;
             
             Xenko.Core.Mathematics.RectangleF rectangle0;
             // The corner between the Min bounds and the inner bounds.
-            quad0 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle0);
+            quad0 = RectToQuad(Min_X_In, Left_In, Min_Y_In, Top_In, out rectangle0);
             
             #line 1422 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad1;
             
             Xenko.Core.Mathematics.RectangleF rectangle1;
-            quad1 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle1);
+            quad1 = RectToQuad(Left_In, Right_In, Min_Y_In, Top_In, out rectangle1);
             
             #line 1429 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad2;
             
             Xenko.Core.Mathematics.RectangleF rectangle2;
-            quad2 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Min_Y_In), (System.Single)(Top_In), out rectangle2);
+            quad2 = RectToQuad(Right_In, Max_X_In, Min_Y_In, Top_In, out rectangle2);
             
             #line 1436 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad3;
             
             Xenko.Core.Mathematics.RectangleF rectangle3;
-            quad3 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Top_In), (System.Single)(Bottom_In), out rectangle3);
+            quad3 = RectToQuad(Min_X_In, Left_In, Top_In, Bottom_In, out rectangle3);
             
             #line 1443 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad6;
             
             Xenko.Core.Mathematics.RectangleF rectangle6;
-            quad6 = RectToQuad((System.Single)(Min_X_In), (System.Single)(Left_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle6);
+            quad6 = RectToQuad(Min_X_In, Left_In, Bottom_In, Max_Y_In, out rectangle6);
             
             #line 1450 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad7;
             
             Xenko.Core.Mathematics.RectangleF rectangle7;
-            quad7 = RectToQuad((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle7);
+            quad7 = RectToQuad(Left_In, Right_In, Bottom_In, Max_Y_In, out rectangle7);
             
             #line 1457 "RectToQuad (NineSlice)"
             Xenko.Core.Mathematics.Matrix quad8;
             
             Xenko.Core.Mathematics.RectangleF rectangle8;
-            quad8 = RectToQuad((System.Single)(Right_In), (System.Single)(Max_X_In), (System.Single)(Bottom_In), (System.Single)(Max_Y_In), out rectangle8);
+            quad8 = RectToQuad(Right_In, Max_X_In, Bottom_In, Max_Y_In, out rectangle8);
             
             #line 1464
             // The Add order below puts the quads in the same row-major order as NineSlices: first
             // the Min_Y row, then the middle, then the Max_Y row, each from Min_X to Max_X. That
             // keeps the quads paired with the texture matrices.
-            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), (int)(9));
+            var quadBuilder = VL.Core.CompilerServices.CollectionBuilders.GetBuilder<Xenko.Core.Mathematics.Matrix>(_VL_Collections_.Collections.Spread._Operations_.CreateDefault<Xenko.Core.Mathematics.Matrix>(), 9);
             
             #line 1463
             // Index 0: the Min_X, Min_Y corner.
@@ -1170,7 +1119,7 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             var matrixSpread = quadBuilder.Commit();
             
             #line 1498
-            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>((VL.Lib.Collections.Spread<Xenko.Core.Mathematics.Matrix>)(matrixSpread));
+            var matrices = _VL_Collections_.Collections.Spread._Operations_.Cons<Xenko.Core.Mathematics.Matrix>(matrixSpread);
             
             #line 1498
             return matrices;
@@ -1193,11 +1142,11 @@ namespace _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
             // because ScaleRectangles already works in the centred space.
             Xenko.Core.Mathematics.RectangleF rectangle;
             
-            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB((System.Single)(Left_In), (System.Single)(Right_In), (System.Single)(Top_In), (System.Single)(Bottom_In));
+            rectangle = VL.Lib.Mathematics.RectangleNodes.FromLRTB(Left_In, Right_In, Top_In, Bottom_In);
             
             #line 1521 "ToQuadTransformation (Rectangle)"
             
-            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation((Xenko.Core.Mathematics.RectangleF)(rectangle));
+            Xenko.Core.Mathematics.Matrix quadTransformation = _CoreLibBasics_._2D.Rectangle._Operations_.ToQuadTransformation(rectangle);
             
             #line 1524
             
