@@ -42,27 +42,27 @@ namespace  _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
     	// Capacity is fixed at nine because exactly nine cells are always added.
     	var outRs=new SpreadBuilder<RectangleF>(9);
     	var outMs=new SpreadBuilder<Matrix>(9);
-    	var bf=default(Vector2);
-    	var t=new RectangleF(bf.X,bf.Y,Left,Top);
+    	var origin=default(Vector2);
+    	var t=new RectangleF(origin.X,origin.Y,Left,Top);
     	var tm=Matrix.Translation((Left + 0) * 0.5f,         (Top + 0) * 0.5f,     0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
     	outMs.Add(tm);
     	// The stretching middle column is 1-Right-Left wide. For example, Left=0.2 and Right=0.3
     	// give 0.5. If the two borders add up to more than 1, this width goes negative.
-    	t=new RectangleF((Left+0),bf.Y,(1-Right-Left),Top);
+    	t=new RectangleF((Left+0),origin.Y,(1-Right-Left),Top);
     	tm=Matrix.Translation((Left + 1 - Right) * 0.5f,     (Top + 0) * 0.5f,     0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
     	outMs.Add(tm);
-    	t=new RectangleF((1-Right),bf.Y,Right,Top);
+    	t=new RectangleF((1-Right),origin.Y,Right,Top);
     	tm=Matrix.Translation((1 - Right + 1) * 0.5f,     (Top + 0) * 0.5f,     0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
     	
     	// The middle row is 1-Bottom-Top high, so it follows the same rule as the middle column.
-    	t=new RectangleF(bf.X,(Top+0),Left,(1-Bottom-Top));
+    	t=new RectangleF(origin.X,(Top+0),Left,(1-Bottom-Top));
     	tm=Matrix.Translation((Left + 0) * 0.5f,         (Top + 1 - Bottom) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
@@ -77,7 +77,7 @@ namespace  _VVVV_Transform_NineSlice_.VVVV.Transform.NineSliceUtils
     		   Matrix.Scaling(t.Width, t.Height, 1);
     	outRs.Add(t);
     	outMs.Add(tm);
-    	t=new RectangleF(bf.X,(1-Bottom),Left,Bottom);
+    	t=new RectangleF(origin.X,(1-Bottom),Left,Bottom);
     	tm=Matrix.Translation((Left + 0) * 0.5f,         (1 - Bottom + 1) * 0.5f, 0) *
     		   Matrix.Scaling(t.Width, t.Height, 1);    	
     	outRs.Add(t);
